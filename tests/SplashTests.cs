@@ -57,7 +57,7 @@ namespace RealmTrader.Tests {
             Form form = Open();
             try {
                 Assert.NotNull(form);
-                OnSplash(form, delegate {
+                form.Invoke((MethodInvoker)delegate {
                     Assert.Equal(FormBorderStyle.None, form.FormBorderStyle);
                     Assert.Equal(new Size(420, 220), form.Size);
                     Assert.Same(icon, form.Icon);
@@ -77,7 +77,6 @@ namespace RealmTrader.Tests {
                         Assert.NotEmpty(blue);
                         Assert.True(white.Min() < blue.Min() && blue.Max() < white.Max());
                     }
-                    return 0;
                 });
             } finally {
                 splash.Close();
