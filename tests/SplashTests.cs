@@ -15,11 +15,6 @@ namespace RealmTrader.Tests {
             return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == Title);
         }
 
-        // Reads a value on the splash's own thread, as Windows Forms wants.
-        private static T OnSplash<T>(Form form, Func<T> read) {
-            return (T)form.Invoke(read);
-        }
-
         // Controls were added hint, status, mark, so they stand in that order.
         private static Label Status(Form form) { return (Label)form.Controls[1]; }
         private static Label Hint(Form form) { return (Label)form.Controls[0]; }
@@ -36,7 +31,8 @@ namespace RealmTrader.Tests {
                 try {
                     form = form ?? Open();
                     if (form != null) {
-                        string text = OnSplash(form, () => Status(form).Text);
+                        // Read on the splash's own thread, as Windows Forms wants.
+                        string text = (string)form.Invoke((Func<string>)(() => Status(form).Text));
                         if (seen.Count == 0 || seen[seen.Count - 1] != text) seen.Add(text);
                     }
                 } catch (ObjectDisposedException) {
