@@ -12,12 +12,12 @@ namespace RealmTrader {
         private Thread thread;
         private readonly ManualResetEvent ready = new ManualResetEvent(false);
 
-        public void Show(System.Drawing.Icon appIcon) {
+        public void Show(Icon appIcon) {
             thread = new Thread(delegate() {
                 form = new Form();
                 form.FormBorderStyle = FormBorderStyle.None;
                 form.StartPosition = FormStartPosition.CenterScreen;
-                form.Size = new System.Drawing.Size(420, 220);
+                form.Size = new Size(420, 220);
                 form.BackColor = ColorTranslator.FromHtml("#0a0e14");
                 form.TopMost = true;
                 form.ShowInTaskbar = true;
@@ -49,9 +49,9 @@ namespace RealmTrader {
                         // a 420-wide panel gives x = 90.
                         int x = (mark.Width - (wA + wS + wR)) / 2;
                         int y = (mark.Height - h) / 2;
-                        TextRenderer.DrawText(e.Graphics, a, big, new System.Drawing.Point(x, y), white, fl);
-                        TextRenderer.DrawText(e.Graphics, slash, big, new System.Drawing.Point(x + wA, y), blue, fl);
-                        TextRenderer.DrawText(e.Graphics, r, big, new System.Drawing.Point(x + wA + wS, y), white, fl);
+                        TextRenderer.DrawText(e.Graphics, a, big, new Point(x, y), white, fl);
+                        TextRenderer.DrawText(e.Graphics, slash, big, new Point(x + wA, y), blue, fl);
+                        TextRenderer.DrawText(e.Graphics, r, big, new Point(x + wA + wS, y), white, fl);
                     }
                 };
 
