@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Windows.Forms;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 namespace RealmTrader {
     // First-launch splash with the brand + a status line, so the user
